@@ -1,0 +1,7 @@
+namespace VALRELIO.Workflow.Web.Dialog
+{
+    public partial class AdvanceFilter
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

@@ -1,0 +1,8 @@
+namespace VALRELIO.Workflow.Web.Workflow {
+    
+    
+    public partial class Dialog_OrgSelect {
+        
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

@@ -1,0 +1,9 @@
+namespace VALRELIO.Workflow.Web.Workflow {    
+    public partial class Dialog_SetAnnotate {        
+        protected global::System.Web.UI.HtmlControls.HtmlHead Head1;
+        
+        protected global::VALRELIO.Runtime.WebControls.ResourceManager ResourceManager1;
+        
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

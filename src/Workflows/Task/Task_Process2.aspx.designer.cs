@@ -1,0 +1,8 @@
+namespace VALRELIO.Workflow.Web.Workflow {
+    
+    
+    public partial class Task_Process2 {
+        
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}
