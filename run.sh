@@ -10,7 +10,7 @@ RUN="$TOP/.run/$PORT"
 
 dotnet build VALRELIO.Web.csproj -nologo -v q
 
-if ! mysqladmin ping --silent 2>/dev/null; then
+if ! mysqladmin ping --silent > /dev/null 2>&1; then
     service mariadb start
 fi
 if [ "${1:-}" = "reset" ] || [ -z "$(mysql -N -e "SHOW DATABASES LIKE 'valrelio'")" ]; then

@@ -32,15 +32,15 @@ namespace VALRELIO.Development.Web
         private bool saveLoginInfo(HttpContext context, string devConfig, int iLanguage, string sUserCode, string sUserName)
         {
             string devPath = context.Server.MapPath(".");
-            devPath = devPath.Substring(0, devPath.LastIndexOf("\\"));
-            devPath = devPath.Substring(0, devPath.LastIndexOf("\\"));
+            devPath = devPath.Substring(0, devPath.LastIndexOf(Path.DirectorySeparatorChar));
+            devPath = devPath.Substring(0, devPath.LastIndexOf(Path.DirectorySeparatorChar));
 
-            string sConfigPath = string.Format("{0}\\Biz\\biz.{1}.config", devPath, devConfig.Trim());
-            string sBizConfigXml = string.Format("{0}\\Biz\\biz.config", devPath);
+            string sConfigPath = Path.Combine(devPath, "Biz", string.Format("biz.{0}.config", devConfig.Trim()));
+            string sBizConfigXml = Path.Combine(devPath, "Biz", "biz.config");
 
             bool bXmlDocChanged = false; //XML文档是否改变
 
-            string filename = context.Server.MapPath(".") + "\\Development.xml";
+            string filename = Path.Combine(context.Server.MapPath("."), "Development.xml");
             XmlDocument doc = new XmlDocument();
             doc.Load(filename);
 
@@ -206,11 +206,11 @@ namespace VALRELIO.Development.Web
             string devConfig = context.Request["devConfig"];
 
             string sDevPath = context.Server.MapPath(".");
-            sDevPath = sDevPath.Substring(0, sDevPath.LastIndexOf("\\"));
-            sDevPath = sDevPath.Substring(0, sDevPath.LastIndexOf("\\"));
+            sDevPath = sDevPath.Substring(0, sDevPath.LastIndexOf(Path.DirectorySeparatorChar));
+            sDevPath = sDevPath.Substring(0, sDevPath.LastIndexOf(Path.DirectorySeparatorChar));
 
-            string sConfigPath = string.Format("{0}\\Biz\\biz.{1}.config", sDevPath, devConfig.Trim());
-            string sBizConfigXml = string.Format("{0}\\Biz\\biz.config", sDevPath);
+            string sConfigPath = Path.Combine(sDevPath, "Biz", string.Format("biz.{0}.config", devConfig.Trim()));
+            string sBizConfigXml = Path.Combine(sDevPath, "Biz", "biz.config");
 
             if (File.Exists(sConfigPath))
             {
@@ -360,7 +360,7 @@ namespace VALRELIO.Development.Web
         {
             string moduleCode = context.Request["moduleCode"];
 
-            string filename = context.Server.MapPath(".") + "\\Development.xml";
+            string filename = Path.Combine(context.Server.MapPath("."), "Development.xml");
             XmlDocument doc = new XmlDocument();
             doc.Load(filename);
 
@@ -388,7 +388,7 @@ namespace VALRELIO.Development.Web
 
             int iUserCount = int.Parse(ds.Tables[0].Rows[0]["F_COUNT"].ToString()) + 1;
 
-            string testCaseFileName = context.Server.MapPath(".") + "\\" + context.Request["testCaseFileName"];
+            string testCaseFileName = Path.Combine(context.Server.MapPath("."), context.Request["testCaseFileName"]);
 
             XmlDocument docTestCases = new XmlDocument();
             docTestCases.XmlResolver = null;
@@ -507,7 +507,7 @@ namespace VALRELIO.Development.Web
             string strResult = "";
 
             int index = int.Parse(context.Request["index"]);
-            string xmlFileName = context.Server.MapPath(".") + "\\TestCase\\" + context.Request["xmlFileName"];
+            string xmlFileName = Path.Combine(context.Server.MapPath("."), "TestCase", context.Request["xmlFileName"]);
             if (File.Exists(xmlFileName))
             {
                 XmlDocument xmlDoc = new XmlDocument();
@@ -522,7 +522,7 @@ namespace VALRELIO.Development.Web
 
                 XmlNodeList testItems = xmlDoc.SelectNodes("//testItem");
                 XmlElement testItem = (XmlElement)testItems[index];
-                strResult = Development.AssertData.AssertDataContent(root, testItem, context.Server.MapPath(".") + "\\\\AssertData", hashTable);
+                strResult = Development.AssertData.AssertDataContent(root, testItem, Path.Combine(context.Server.MapPath("."), "AssertData"), hashTable);
             }
             else
             {

@@ -120,7 +120,7 @@ namespace VALRELIO.Development.Web.Development
                             sIgnorCheck += (sIgnorCheck == "" ? "" : "|") + xrlTables[nTablesCounter].Attributes["ignorCheck"].Value;
                         }
 
-                        string sDataFile = sDataFileDir + String.Format("\\DataFile_{0}_{1}.xml", sTableName, sFileNameExt);
+                        string sDataFile = System.IO.Path.Combine(sDataFileDir, String.Format("DataFile_{0}_{1}.xml", sTableName, sFileNameExt));
                         string sKeyField = xrlTables[nTablesCounter].Attributes["key"].Value;
                         
                         Hashtable htCurrentValue = new Hashtable();
@@ -250,7 +250,7 @@ namespace VALRELIO.Development.Web.Development
                             }
     
                         }
-                        string sAssertDataFile = string.Format("{0}\\AssertData", sDataFileDir);
+                        string sAssertDataFile = System.IO.Path.Combine(sDataFileDir, "AssertData");
                         foreach (DictionaryEntry deTemp in parameters)
                         {
                             sAssertDataFile += "_" + deTemp.Value.ToString();

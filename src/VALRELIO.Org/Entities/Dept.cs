@@ -1,0 +1,7 @@
+namespace VALRELIO.Org.Entities
+{
+    public class Dept
+    {
+        public string FullDeptId { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace VALRELIO.Org.Entities
+{
+    public class QueryUser
+    {
+        public int RelType { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace VALRELIO.Services.Identification.User
+{
+    public interface IUserToken
+    {
+        string UserID { get; }
+    }
+}
