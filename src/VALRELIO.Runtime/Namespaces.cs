@@ -8,3 +8,12 @@ namespace VALRELIO.Runtime.DataObject { }
 namespace VALRELIO.Org.Action { }
 namespace VALRELIO.Org.Structures { }
 namespace VALRELIO.Workflow.Biz { }
+namespace VALRELIO.Runtime.Common { }
+namespace VALRELIO.Runtime.DataObject.Enums { }
+namespace VALRELIO.Workflow.Biz.Services { }
+namespace VALRELIO.Workflow.Biz.Entities { }
+namespace VALRELIO.Workflow.Orgs.Services { }
+namespace VALRELIO.Workflow.Form.Entities { }
+namespace VALRELIO.Workflow.Base { }
+namespace VALRELIO.Workflow.Task { }
+namespace VALRELIO.Workflow.Tasks.Controllers { }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Xml.Linq;
 using Xunit;
 
@@ -10,7 +9,6 @@ namespace VALRELIO.Web.Tests
     [Collection("site")]
     public class DevelopmentTests
     {
-        private static int nextId = 1000;
         private readonly SiteFixture site;
         private readonly Client client;
         private readonly string devDir;
@@ -27,16 +25,6 @@ namespace VALRELIO.Web.Tests
         private string Call(string query)
         {
             return client.Get("Development/Development.ashx?" + query);
-        }
-
-        // 一个部门（上级为总部）与其中的用户（代码为前缀加 ID），返回用户 ID
-        private long NewUser(string prefix, int relType = 1, int state = 0)
-        {
-            var id = Interlocked.Increment(ref nextId);
-            site.Sql($@"INSERT INTO T_ORG_DEPT VALUES({id}, 'D{id}', '部门{id}', '1/{id}', '总部/部门{id}');
-                INSERT INTO T_ORG_USER VALUES({id}, '{prefix}{id}', '用户{id}', {id}, {state});
-                INSERT INTO T_ORG_USER_REL VALUES({id}, {id}, {relType}, 1);");
-            return id;
         }
 
         // 保留 Development.xml 与 Biz/ 原样
@@ -65,7 +53,7 @@ namespace VALRELIO.Web.Tests
         [Fact]
         public void LoginShowsUserInfoAndLogoutSignsOut()
         {
-            var id = NewUser("login");
+            var id = site.NewUser("login");
             Assert.Equal("", Call($"Function=Login&userCode=login{id}&language=2052"));
             Assert.Equal($"　User Info: 用户{id} (总部-部门{id})", Call("Function=GetLoginUserInfo&language=9"));
             Assert.Equal($"　登錄用戶: 用户{id} (总部-部门{id})", Call("Function=GetLoginUserInfo&language=1028"));
@@ -143,8 +131,8 @@ namespace VALRELIO.Web.Tests
         [Fact]
         public void UserNameAndLinkId()
         {
-            var dept = NewUser("dept");
-            var post = NewUser("post", 3);
+            var dept = site.NewUser("dept");
+            var post = site.NewUser("post", 3);
             Assert.Equal($"用户{dept}", (string)XDocument.Parse(Call($"Function=GetUserName&userCode=dept{dept}")).Root.Attribute("userName"));
             Assert.Equal($"1.D/{dept}.D/{dept}.S", (string)XDocument.Parse(Call($"Function=GetUserLinkID&userCode=dept{dept}")).Root.Attribute("userFullLinkID"));
             Assert.Equal($"1.D/{post}.P/{post}.S", (string)XDocument.Parse(Call($"Function=GetUserLinkID&userCode=POST{post}")).Root.Attribute("userFullLinkID"));
@@ -161,9 +149,9 @@ namespace VALRELIO.Web.Tests
         [Fact]
         public void WorkflowParticipatorsAreDistinctActiveUsers()
         {
-            NewUser("active");
-            NewUser("active");
-            NewUser("left", 1, 1);
+            site.NewUser("active");
+            site.NewUser("active");
+            site.NewUser("left", 1, 1);
             var file = Path.Combine(devDir, "participator_test.xml");
             File.WriteAllText(file, "<testCase><userInfo userCode=\"a\" /><userInfo userCode=\"b\" fix=\"1\" /><userInfo userCode=\"c\" dept=\"1\" /><userInfo userCode=\"d\" /></testCase>");
             try
@@ -201,7 +189,7 @@ namespace VALRELIO.Web.Tests
         [Fact]
         public void AssertDataChecksChangedRows()
         {
-            var flow = Interlocked.Increment(ref nextId) + 100000;
+            var flow = int.Parse(site.Sql("SELECT COALESCE(MAX(F_FLOW_ID), 0) + 1 FROM T_WF_TASK"));
             site.Sql($"INSERT INTO T_WF_TASK(F_FLOW_ID, F_NAME, F_STATUS, F_EXECUTOR_ID) VALUES({flow}, '审批', 'Running', '1.S')");
             var file = Path.Combine(devDir, "TestCase", "assert_test.xml");
             var dataFile = Path.Combine(devDir, "AssertData", $"DataFile_T_WF_TASK_{flow}.xml");

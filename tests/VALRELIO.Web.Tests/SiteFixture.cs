@@ -18,6 +18,7 @@ namespace VALRELIO.Web.Tests
         public readonly string Root;
         public readonly string BaseUrl = "http://127.0.0.1:" + Port + "/";
         private readonly Process run;
+        private static int nextId = 1000;
 
         public SiteFixture()
         {
@@ -58,6 +59,16 @@ namespace VALRELIO.Web.Tests
             var output = p.StandardOutput.ReadToEnd();
             p.WaitForExit();
             return output.TrimEnd('\n');
+        }
+
+        // 一个部门（上级为总部）与其中的用户（代码为前缀加 ID），返回用户 ID
+        public long NewUser(string prefix, int relType = 1, int state = 0)
+        {
+            var id = Interlocked.Increment(ref nextId);
+            Sql($@"INSERT INTO T_ORG_DEPT VALUES({id}, 'D{id}', '部门{id}', '1/{id}', '总部/部门{id}');
+                INSERT INTO T_ORG_USER VALUES({id}, '{prefix}{id}', '用户{id}', {id}, {state});
+                INSERT INTO T_ORG_USER_REL VALUES({id}, {id}, {relType}, 1);");
+            return id;
         }
 
         public void Dispose()

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using VALRELIO.Org.Services;
+using VALRELIO.Workflow.Tasks.Services;
 
 namespace VALRELIO.Runtime.Biz.Service
 {
@@ -9,6 +10,7 @@ namespace VALRELIO.Runtime.Biz.Service
         private static Dictionary<Type, Type> services = new Dictionary<Type, Type>
         {
             { typeof(IUserRelService), typeof(UserRelService) },
+            { typeof(ITaskService), typeof(TaskService) },
         };
 
         public static T GetService<T>()
