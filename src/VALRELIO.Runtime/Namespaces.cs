@@ -16,4 +16,4 @@ namespace VALRELIO.Workflow.Orgs.Services { }
 namespace VALRELIO.Workflow.Form.Entities { }
 namespace VALRELIO.Workflow.Base { }
 namespace VALRELIO.Workflow.Task { }
-namespace VALRELIO.Workflow.Tasks.Controllers { }
+namespace VALRELIO.Runtime.WebUI.Controllers { }

@@ -2,8 +2,13 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Xml;
+using Newtonsoft.Json.Linq;
 using VALRELIO.Runtime.DataService;
+using VALRELIO.Runtime.WebUI;
+using VALRELIO.Runtime.WebUI.Query;
 using VALRELIO.Services.Identification;
+using VALRELIO.Workflow.Biz.TaskMessage.Controllers.Result;
 using VALRELIO.Workflow.TaskMessage.Entities;
 
 namespace VALRELIO.Workflow.TaskMessage.Controllers
@@ -51,6 +56,119 @@ namespace VALRELIO.Workflow.TaskMessage.Controllers
                 list.Add(query);
             }
             return list.ToArray();
+        }
+
+        private static DataRow GetTaskRow(long taskId)
+        {
+            string sql = string.Format("SELECT * FROM T_WF_TASK WHERE F_ID={0}", taskId);
+            return GSqlDataAccess.SelectDataSet("valrelio_workflow", sql).Tables[0].Rows[0];
+        }
+
+        // 任务的热键（JSON 数组）
+        private static JArray GetHotKeys(DataRow dr)
+        {
+            return dr.IsNull("F_HOT_KEY") ? new JArray() : JArray.Parse(dr["F_HOT_KEY"].ToString());
+        }
+
+        private static string GetExecutorID()
+        {
+            return SessionContext.Current.UserID + ".S";
+        }
+
+        public UserInfo GetUserInfo()
+        {
+            UserInfo info = new UserInfo();
+            info.OrgFilter = GetExecutorID();
+            info.UserData = SessionContext.Current.UserName;
+            return info;
+        }
+
+        // 正在处理的任务可以执行其热键的操作
+        public CanOperation GetTaskCanProcess(int taskId)
+        {
+            DataRow dr = GetTaskRow(taskId);
+            List<string> operations = new List<string>();
+            if (dr["F_STATUS"].ToString() == "Running")
+            {
+                foreach (JToken hk in GetHotKeys(dr))
+                {
+                    operations.Add((string)hk["Id"]);
+                }
+            }
+            CanOperation result = new CanOperation();
+            result.Status = dr["F_STATUS"].ToString();
+            result.Operations = operations.ToArray();
+            return result;
+        }
+
+        public object GetTaskContent(int taskId)
+        {
+            DataRow dr = GetTaskRow(taskId);
+            return dr.IsNull("F_CONTENT") ? null : dr["F_CONTENT"];
+        }
+
+        public TaskURL GetTaskURL(int taskId)
+        {
+            TaskURL url = new TaskURL();
+            url.URL = GetTaskRow(taskId)["F_URL"].ToString();
+            return url;
+        }
+
+        public AnnotateTemplate GetAnnotateTemplate(int taskId)
+        {
+            AnnotateTemplate template = new AnnotateTemplate();
+            template.Name = GetTaskRow(taskId)["F_ANNOTATE_TEMPLATE"].ToString();
+            return template;
+        }
+
+        public Annotate GetAnnotate(int taskId)
+        {
+            DataRow dr = GetTaskRow(taskId);
+            Annotate annotate = new Annotate();
+            annotate.Title = dr["F_ANNOTATE_TITLE"].ToString();
+            annotate.Content = dr["F_ANNOTATE_CONTENT"].ToString();
+            return annotate;
+        }
+
+        public void SetAnnotate(int taskId, string title, string content)
+        {
+            string sql = "UPDATE T_WF_TASK SET F_ANNOTATE_TITLE=:F_ANNOTATE_TITLE, F_ANNOTATE_CONTENT=:F_ANNOTATE_CONTENT WHERE F_ID=:F_ID";
+            GSqlDataAccess.ExecuteNonQuery("valrelio_workflow", sql,
+                new DataParameter("@F_ANNOTATE_TITLE", title, DbType.String),
+                new DataParameter("@F_ANNOTATE_CONTENT", content, DbType.String),
+                new DataParameter("@F_ID", taskId, DbType.Int32));
+        }
+
+        // 任务热键所定义的操作结果个数
+        public int GetOperCode(long taskId)
+        {
+            return GetHotKeys(GetTaskRow(taskId)).Count;
+        }
+
+        public IWebUIPager GetTaskList(QueryPlan plan)
+        {
+            string sql = string.Format("SELECT TOP {0} OFFSET {1} F_ID, F_NAME, F_KIND, F_STATUS, F_CREATOR_NAME, F_START_TIME, F_LIMIT_TIME FROM T_WF_TASK WHERE F_EXECUTOR_ID=:F_EXECUTOR_ID AND {2} ORDER BY F_START_TIME DESC, F_ID DESC", plan.Limit, plan.Start + 1, GetTaskTypeCondition(plan.TaskType));
+            DataSet ds = GSqlDataAccess.SelectDataSet("valrelio_workflow", sql, new DataParameter("@F_EXECUTOR_ID", GetExecutorID(), DbType.AnsiString));
+            return new WebUIPager(GetTaskListCount(plan), ds.Tables[0]);
+        }
+
+        public int GetTaskListCount(QueryPlan plan)
+        {
+            string sql = string.Format("SELECT COUNT(1) AS F_COUNT FROM T_WF_TASK WHERE F_EXECUTOR_ID=:F_EXECUTOR_ID AND {0}", GetTaskTypeCondition(plan.TaskType));
+            DataSet ds = GSqlDataAccess.SelectDataSet("valrelio_workflow", sql, new DataParameter("@F_EXECUTOR_ID", GetExecutorID(), DbType.AnsiString));
+            return int.Parse(ds.Tables[0].Rows[0]["F_COUNT"].ToString());
+        }
+
+        // 任务中心配置 configName 中，登录语言的配置数据里名为 objectName 的节点
+        public string GetTaskConterConfig(string objectName, string configName)
+        {
+            string sLanguage = SessionContext.Current.LangID == 9 ? "en_US" : (SessionContext.Current.LangID == 1028 ? "zh_TW" : "zh_CN");
+            string sql = string.Format("SELECT F_CONFIG_DATA_{0} AS F_CONFIG_DATA FROM T_WF_TASK_CENTER_CONFIG WHERE F_NAME=:F_NAME AND F_DELETED=0", sLanguage);
+            DataSet ds = GSqlDataAccess.SelectDataSet("valrelio_workflow", sql, new DataParameter("@F_NAME", configName, DbType.String));
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(ds.Tables[0].Rows[0]["F_CONFIG_DATA"].ToString());
+            XmlNode node = doc.DocumentElement.SelectSingleNode("descendant-or-self::" + objectName);
+            return node == null ? "" : node.OuterXml;
         }
     }
 }

@@ -1,0 +1,6 @@
+namespace VALRELIO.Runtime.WebControls
+{
+    public class ResourceManager : Ext.Net.ResourceManager
+    {
+    }
+}
