@@ -43,5 +43,14 @@ PIDS+=($!)
 nginx -p "$RUN" -c "$RUN/nginx.conf" &
 PIDS+=($!)
 
+# 英汉翻译服务的替身（web.config 中 EnglishChineseServiceUrl 所指的端口），已在运行时不再启动
+TRANSLATOR="http://127.0.0.1:8079/webservices/EnglishChinese.asmx/Translator"
+if ! curl -s -o /dev/null -d w=a "$TRANSLATOR"; then
+    [ -d stubs/translator/node_modules ] || (cd stubs/translator && npm install --ignore-scripts --no-audit --no-fund)
+    TRANSLATOR_PORT=8079 node stubs/translator/server.mjs > "$RUN/translator.log" 2>&1 &
+    PIDS+=($!)
+    for i in $(seq 60); do curl -s -o /dev/null -d w=a "$TRANSLATOR" && break; sleep 1; done
+fi
+
 echo "VALRELIO Web: http://127.0.0.1:$PORT/"
 wait -n

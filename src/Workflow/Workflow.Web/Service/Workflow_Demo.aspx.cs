@@ -25,10 +25,10 @@ namespace VALRELIO.Workflow.Web.Workflow
             if (Request["SendMessage"] == "1")
             {
                 string sPath = AppDomain.CurrentDomain.BaseDirectory;
-                sPath = sPath.Substring(0, sPath.LastIndexOf("\\"));
-                sPath = sPath.Substring(0, sPath.LastIndexOf("\\"));
-                sPath = sPath.Substring(0, sPath.LastIndexOf("\\"));
-                sPath = sPath.Substring(0, sPath.LastIndexOf("\\")) + "\\valrelio.config";
+                sPath = sPath.Substring(0, sPath.LastIndexOf(Path.DirectorySeparatorChar));
+                sPath = sPath.Substring(0, sPath.LastIndexOf(Path.DirectorySeparatorChar));
+                sPath = sPath.Substring(0, sPath.LastIndexOf(Path.DirectorySeparatorChar));
+                sPath = Path.Combine(sPath.Substring(0, sPath.LastIndexOf(Path.DirectorySeparatorChar)), "valrelio.config");
 
                 if (File.Exists(sPath))
                 {
@@ -114,7 +114,7 @@ namespace VALRELIO.Workflow.Web.Workflow
 
         protected void Button1_Click(object sender, EventArgs e)
         {
-            string hostUrl = "http://fy.webxml.com.cn/webservices/EnglishChinese.asmx";
+            string hostUrl = System.Configuration.ConfigurationManager.AppSettings["EnglishChineseServiceUrl"];
             string methodName = "Translator";
 
             //如果hstb有两项，则以上两参数，需写成--->Hashtable hstb=new Hashtable(){{x,x},{x,x}};

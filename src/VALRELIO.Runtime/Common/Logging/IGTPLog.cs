@@ -1,0 +1,9 @@
+using System;
+
+namespace VALRELIO.Runtime.Common.Logging
+{
+    public interface IGTPLog
+    {
+        void WriteExceptionLog(Exception ex);
+    }
+}
