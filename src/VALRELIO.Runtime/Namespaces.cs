@@ -17,3 +17,6 @@ namespace VALRELIO.Workflow.Form.Entities { }
 namespace VALRELIO.Workflow.Base { }
 namespace VALRELIO.Workflow.Task { }
 namespace VALRELIO.Runtime.WebUI.Controllers { }
+namespace VALRELIO.Services.Identification.Context { }
+namespace VALRELIO.Workflow.Instances.Entities { }
+namespace VALRELIO.Workflow.Biz.DAL.WorkflowPro { }

@@ -1,0 +1,14 @@
+<%@ Page Language="C#" Inherits="VALRELIO.Workflow.Web.Dialog.DateFilter" %>
+<%@ Register Assembly="VALRELIO.Web" Namespace="VALRELIO.Runtime.WebControls" TagPrefix="vr" %>
+<!DOCTYPE html>
+<html>
+<head id="Head1" runat="server">
+    <meta charset="utf-8" />
+    <title>DateFilter</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <vr:ResourceManager ID="ResourceManager1" runat="server" />
+    </form>
+</body>
+</html>

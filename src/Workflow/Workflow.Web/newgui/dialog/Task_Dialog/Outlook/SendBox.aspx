@@ -1,0 +1,12 @@
+<%@ Page Language="C#" Inherits="VALRELIO.Workflow.Web.Workflow.Dialog_SendTask_Outlook" %>
+<!DOCTYPE html>
+<html>
+<head>
+    <meta charset="utf-8" />
+    <title>SendBox</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+    </form>
+</body>
+</html>
