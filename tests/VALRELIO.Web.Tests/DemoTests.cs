@@ -58,9 +58,7 @@ namespace VALRELIO.Web.Tests
         {
             string translate(string word)
             {
-                var page = client.Get(Demo);
-                string field(string name) => Regex.Match(page, $"id=\"{name}\" value=\"([^\"]*)\"").Groups[1].Value;
-                var answer = client.Post(Demo, ("__VIEWSTATE", field("__VIEWSTATE")), ("__EVENTVALIDATION", field("__EVENTVALIDATION")), ("TextBox1", "wordKey"), ("TextBox2", word), ("Button1", "Translate"));
+                var answer = client.PostBack(Demo, ("TextBox1", "wordKey"), ("TextBox2", word), ("Button1", "Translate"));
                 return Regex.Match(answer, "<span id=\"Label1\">([^<]*)</span>").Groups[1].Value;
             }
             Assert.StartsWith("你好；", translate("hello"));

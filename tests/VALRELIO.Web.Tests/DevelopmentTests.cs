@@ -139,9 +139,9 @@ namespace VALRELIO.Web.Tests
         }
 
         [Fact]
-        public void ExecSqlRunsOnTheNamedDataSource()
+        public void ExecSqlRunsOnTheNamedDataSourceKeepingLiterals()
         {
-            var id = Guid.NewGuid().ToString("N");
+            var id = "id:" + Guid.NewGuid().ToString("N").Substring(0, 20);
             client.Post("Development/Development.ashx", ("Function", "ExecSQL"), ("conName", "valrelio_org"), ("sql", $"INSERT INTO T_VR_MPC(F_ID, F_STATE) VALUES('{id}', 'Done')"));
             Assert.Equal("Done", site.Sql($"SELECT F_STATE FROM T_VR_MPC WHERE F_ID='{id}'"));
         }

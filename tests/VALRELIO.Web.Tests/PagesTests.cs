@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace VALRELIO.Web.Tests
@@ -49,10 +48,7 @@ namespace VALRELIO.Web.Tests
         [Fact]
         public void IxsanixDemoButtonPostsBack()
         {
-            const string page = "portal/sdkportlet/pb/portal/ixsanix_demo.aspx";
-            var form = client.Get(page);
-            string field(string name) => Regex.Match(form, $"id=\"{name}\" value=\"([^\"]*)\"").Groups[1].Value;
-            var answer = client.Post(page, ("__VIEWSTATE", field("__VIEWSTATE")), ("__EVENTVALIDATION", field("__EVENTVALIDATION")), ("Button1", "Button1"));
+            var answer = client.PostBack("portal/sdkportlet/pb/portal/ixsanix_demo.aspx", ("Button1", "Button1"));
             Assert.Contains("<input type=\"submit\" name=\"Button1\" value=\"Button1\" id=\"Button1\" />", answer);
         }
     }

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml.Linq;
 using Xunit;
@@ -102,6 +103,14 @@ namespace VALRELIO.Web.Tests
             var content = new FormUrlEncodedContent(form.Select(f => new KeyValuePair<string, string>(f.Item1, f.Item2)));
             var response = http.PostAsync(path, content).Result;
             return response.Content.ReadAsStringAsync().Result.TrimStart('\uFEFF');
+        }
+
+        // 打开页面，再带着它的 __VIEWSTATE 与 __EVENTVALIDATION 回发
+        public string PostBack(string path, params (string, string)[] form)
+        {
+            var page = Get(path);
+            string field(string name) => Regex.Match(page, $"id=\"{name}\" value=\"([^\"]*)\"").Groups[1].Value;
+            return Post(path, form.Append(("__VIEWSTATE", field("__VIEWSTATE"))).Append(("__EVENTVALIDATION", field("__EVENTVALIDATION"))).ToArray());
         }
 
         public XElement Xml(string path, params (string, string)[] form)

@@ -60,7 +60,7 @@ namespace VALRELIO.Runtime.DataService
             return cmd;
         }
 
-        public static string ToMariaDB(string sql)
+        private static string ToMariaDB(string sql)
         {
             // :NAME 参数（引号内的文字除外）
             StringBuilder sb = new StringBuilder();
