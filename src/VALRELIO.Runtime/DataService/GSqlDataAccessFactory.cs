@@ -36,7 +36,6 @@ namespace VALRELIO.Runtime.DataService
                 {
                     sb.AppendFormat("{0}={1};", property.GetAttribute("name"), property.InnerText);
                 }
-                sb.Append("CharSet=utf8mb4");
                 list[source.GetAttribute("name")] = new GSqlDataAccess(source.SelectSingleNode("ns:providerName", nsmgr).InnerText, sb.ToString());
             }
             dataSources = list;
