@@ -30,16 +30,21 @@ namespace VALRELIO.Workflow.TaskMessage.Controllers
             throw new ArgumentException(string.Format("Unknown task type: {0}", taskType));
         }
 
-        public string GetTaskListCountForGXT_SQL(string taskType, string userId, string appName)
+        private static int CountTasks(string taskType, string executorId)
         {
             string sql = string.Format("SELECT COUNT(1) AS F_COUNT FROM T_WF_TASK WHERE F_EXECUTOR_ID=:F_EXECUTOR_ID AND {0}", GetTaskTypeCondition(taskType));
-            DataSet ds = GSqlDataAccess.SelectDataSet("valrelio_workflow", sql, new DataParameter("@F_EXECUTOR_ID", userId, DbType.AnsiString));
-            return string.Format("<?xml version=\"1.0\" encoding=\"utf-8\"?><result><CountInfo Count=\"{0}\" CollAppModuleSign=\"{1}\" /></result>", ds.Tables[0].Rows[0]["F_COUNT"], appName);
+            DataSet ds = GSqlDataAccess.SelectDataSet("valrelio_workflow", sql, new DataParameter("@F_EXECUTOR_ID", executorId, DbType.AnsiString));
+            return int.Parse(ds.Tables[0].Rows[0]["F_COUNT"].ToString());
+        }
+
+        public string GetTaskListCountForGXT_SQL(string taskType, string userId, string appName)
+        {
+            return string.Format("<?xml version=\"1.0\" encoding=\"utf-8\"?><result><CountInfo Count=\"{0}\" CollAppModuleSign=\"{1}\" /></result>", CountTasks(taskType, userId), appName);
         }
 
         public TaskPortalQuery[] GetTaskListForPortal_SQL(string taskType, string userId, int top)
         {
-            string sExecutorID = userId ?? SessionContext.Current.UserID + ".S";
+            string sExecutorID = userId ?? GetExecutorID();
             string sql = string.Format("SELECT TOP {0} F_ID, F_NAME, F_HOT_KEY, F_KIND, F_LIMIT_TIME, F_START_TIME, F_CREATOR_NAME FROM T_WF_TASK WHERE F_EXECUTOR_ID=:F_EXECUTOR_ID AND {1} ORDER BY F_START_TIME DESC, F_ID DESC", top, GetTaskTypeCondition(taskType));
             DataSet ds = GSqlDataAccess.SelectDataSet("valrelio_workflow", sql, new DataParameter("@F_EXECUTOR_ID", sExecutorID, DbType.AnsiString));
             List<TaskPortalQuery> list = new List<TaskPortalQuery>();
@@ -154,9 +159,7 @@ namespace VALRELIO.Workflow.TaskMessage.Controllers
 
         public int GetTaskListCount(QueryPlan plan)
         {
-            string sql = string.Format("SELECT COUNT(1) AS F_COUNT FROM T_WF_TASK WHERE F_EXECUTOR_ID=:F_EXECUTOR_ID AND {0}", GetTaskTypeCondition(plan.TaskType));
-            DataSet ds = GSqlDataAccess.SelectDataSet("valrelio_workflow", sql, new DataParameter("@F_EXECUTOR_ID", GetExecutorID(), DbType.AnsiString));
-            return int.Parse(ds.Tables[0].Rows[0]["F_COUNT"].ToString());
+            return CountTasks(plan.TaskType, GetExecutorID());
         }
 
         // 任务中心配置 configName 中，登录语言的配置数据里名为 objectName 的节点
