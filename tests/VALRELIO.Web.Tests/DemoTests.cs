@@ -26,6 +26,12 @@ namespace VALRELIO.Web.Tests
 
             Assert.Equal("SendMessageResult: 1 message(s) sent", client.Get($"{Demo}?SendMessage=1&UserID={receiver}&Message=%E5%BC%80%E4%BC%9A"));
             Assert.Equal($"888\t{sender}\t开会\tWorkFlow", site.Sql($"SELECT F_PLAT_ID, F_SENDER_ID, F_CONTENT, F_APP_NAME FROM T_IM_MESSAGE WHERE F_RECEIVER_ID={receiver}"));
+
+            // 别的网站的页面让已登录用户的浏览器打开这个地址：不发送
+            var forged = new Client(site, referrer: "http://other.example/page.html");
+            forged.Get($"Development/Development.ashx?Function=Login&userCode=sender{sender}&language=2052");
+            Assert.DoesNotContain("SendMessageResult", forged.Get($"{Demo}?SendMessage=1&UserID={receiver}&Message=x"));
+            Assert.Equal("1", site.Sql($"SELECT COUNT(1) FROM T_IM_MESSAGE WHERE F_RECEIVER_ID={receiver}"));
         }
 
         [Fact]

@@ -142,7 +142,12 @@ namespace VALRELIO.Web.Tests
         public void ExecSqlRunsOnTheNamedDataSourceKeepingLiterals()
         {
             var id = "id:" + Guid.NewGuid().ToString("N").Substring(0, 20);
-            client.Post("Development/Development.ashx", ("Function", "ExecSQL"), ("conName", "valrelio_org"), ("sql", $"INSERT INTO T_VR_MPC(F_ID, F_STATE) VALUES('{id}', 'Done')"));
+            void exec() => client.Post("Development/Development.ashx", ("Function", "ExecSQL"), ("conName", "valrelio_org"), ("sql", $"INSERT INTO T_VR_MPC(F_ID, F_STATE) VALUES('{id}', 'Done')"));
+            exec();
+            Assert.Equal("", site.Sql($"SELECT F_STATE FROM T_VR_MPC WHERE F_ID='{id}'"));
+
+            Call("Function=Login&userCode=admin&language=2052");
+            exec();
             Assert.Equal("Done", site.Sql($"SELECT F_STATE FROM T_VR_MPC WHERE F_ID='{id}'"));
         }
 
@@ -163,6 +168,11 @@ namespace VALRELIO.Web.Tests
                 Assert.Contains((string)result[0].Attribute("destUserCode"), active);
                 Assert.Contains((string)result[2].Attribute("destUserCode"), active);
                 Assert.NotEqual((string)result[0].Attribute("destUserCode"), (string)result[2].Attribute("destUserCode"));
+
+                // 参与人多于在用用户
+                var count = int.Parse(site.Sql("SELECT COUNT(1) FROM T_ORG_USER WHERE F_STATE=0"));
+                File.WriteAllText(file, "<testCase>" + string.Concat(Enumerable.Range(0, count + 1).Select(i => $"<userInfo userCode=\"u{i}\" />")) + "</testCase>");
+                Assert.Contains($"在用用户只有 {count} 个，不够分给测试用例的参与人。", client.Post("Development/Development.ashx", ("Function", "GetWorkflowParticipator"), ("testCaseFileName", "participator_test.xml")));
             }
             finally
             {
@@ -174,10 +184,13 @@ namespace VALRELIO.Web.Tests
         public void StartProcessDeploysAndStartsAFlow()
         {
             var k = Guid.NewGuid().ToString("N").Substring(0, 8);
+            Call("Function=Login&userCode=admin&language=2052");
+            site.Sql("UPDATE T_VR_MPC SET F_STATE='Used' WHERE F_STATE='New'");
+            Assert.Contains("T_VR_MPC 中没有状态为 New 的业务数据。", client.Post("Development/Development.ashx", ("Function", "StartProcess"), ("process", "P0"), ("version", "1")));
+
             site.Sql($@"INSERT INTO T_VR_MPC(F_ID, F_STATE) VALUES('{k}', 'New');
                 INSERT INTO T_WF_PROCESS(F_ID, F_PROCESS_CODE, F_STATUS) VALUES('{k}', 'P{k}', 'New');
                 INSERT INTO T_WF_PROCESS_VERSION VALUES('P{k}', 2, 'New');");
-            Call("Function=Login&userCode=admin&language=2052");
 
             var result = XDocument.Parse(Call($"Function=StartProcess&process=P{k}&version=2&name=%E6%8A%A5%E9%94%80")).Root;
             Assert.Contains((string)result.Attribute("dataID"), site.Sql("SELECT F_ID FROM T_VR_MPC WHERE F_STATE='New'").Split('\n'));
@@ -217,6 +230,9 @@ namespace VALRELIO.Web.Tests
                 var failed = assert(2);
                 Assert.Equal("0", (string)failed.Attribute("assertSuccess"));
                 Assert.Contains("的字段 F_STATUS 的内容应该为 \"Finished\"，但结果却是 \"Aborted\"。", (string)failed.Attribute("assertResult"));
+                var unchanged = assert(2);
+                Assert.Equal("0", (string)unchanged.Attribute("assertSuccess"));
+                Assert.EndsWith($"记录 $ID>T1$({site.Sql($"SELECT F_ID FROM T_WF_TASK WHERE F_FLOW_ID={flow}")}) 没有变化。", (string)unchanged.Attribute("assertResult"));
 
                 File.WriteAllText(file, testCase("1"));
                 site.Sql($"UPDATE T_WF_TASK SET F_STATUS='Running' WHERE F_FLOW_ID={flow}");

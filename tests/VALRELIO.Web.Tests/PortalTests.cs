@@ -49,7 +49,7 @@ namespace VALRELIO.Web.Tests
         public void WidgetListsTheNewestTasksOfTheType()
         {
             var user = SignIn();
-            var older = Task(user, "请假申请", limit: "2020-01-01", hotKey: "[{\"Id\":\"advance\",\"Hk\":true},{\"Id\":\"back\",\"Hk\":true,\"Txt\":\"驳回\"},{\"Id\":\"finish\",\"Hk\":false}]");
+            var older = Task(user, "请假申请", limit: "2020-01-01", hotKey: "[{\"Id\":\"advance\",\"Hk\":true},{\"Id\":\"back\",\"Hk\":true,\"Txt\":\"驳回\"},{\"Id\":\"finish\",\"Hk\":false},{\"Id\":\"trans\",\"Hk\":true,\"Txt\":\"It''s\"}]");
             var newer = Task(user, "出差申请", start: "2026-12-05 09:00");
             Task(user, "传阅通知", kind: "Read");
             Task(user, "已办", status: "Finished");
@@ -67,6 +67,7 @@ namespace VALRELIO.Web.Tests
             Assert.Contains($"onclick='doPortalHotKey(\"advance\", {older},\"发送\",\"\",\"\",\"true\",\"false\",null)' title='发送' >发送</a>", hotKey);
             Assert.Contains("title='驳回' >驳回</a>", hotKey);
             Assert.DoesNotContain("finish", hotKey);
+            Assert.Contains($"onclick='doPortalHotKey(\"trans\", {older},\"It\\u0027s\",\"\",\"\",\"true\",\"false\",null)' title='It&#39;s' >It&#39;s</a>", hotKey);
         }
 
         [Fact]
@@ -93,7 +94,7 @@ namespace VALRELIO.Web.Tests
         }
 
         [Fact]
-        public void WidgetCountByCredentialOrTestUser()
+        public void WidgetCountByCredentialOrSignedInTestUser()
         {
             var user = site.NewUser("count");
             Task(user, "一");
@@ -102,14 +103,19 @@ namespace VALRELIO.Web.Tests
             site.Sql($"INSERT INTO T_ID_TEMP_CREDENTIAL VALUES('valid{user}', {user}, '2099-01-01'), ('old{user}', {user}, '2020-01-01')");
 
             Assert.Equal($"<?xml version=\"1.0\" encoding=\"utf-8\"?><result><CountInfo Count=\"2\" CollAppModuleSign=\"wf\" /></result>", client.Get($"{WidgetCount}?tasktype=todo&tmpToken=valid{user}&collappname=wf"));
-            Assert.Equal("3", Count(client.Get($"{WidgetCount}?tasktype=todoandread&test=1&userid={user}.S")));
-            var expired = XDocument.Parse(client.Get($"{WidgetCount}?tasktype=todo&tmpToken=old{user}")).Root.Element("CountInfo");
+            var expired = XDocument.Parse(client.Get($"{WidgetCount}?tasktype=todo&tmpToken=old{user}&collappname=R%26D")).Root.Element("CountInfo");
             Assert.Equal("-1", (string)expired.Attribute("Count"));
+            Assert.Equal("R&D", (string)expired.Attribute("CollAppModuleSign"));
             Assert.Equal("不存在该 credential 或者已经过期", (string)expired.Attribute("errorMessage"));
+
+            // test 只数登录用户自己的任务，不认请求里的 userid
+            Assert.Equal("-1", Count(client.Get($"{WidgetCount}?tasktype=todoandread&test=1&userid={user}.S")));
+            client.Get($"Development/Development.ashx?Function=Login&userCode=count{user}&language=2052");
+            Assert.Equal("3", Count(client.Get($"{WidgetCount}?tasktype=todoandread&test=1&userid=1.S")));
         }
 
         [Fact]
-        public void WorkflowCountByCredentialOrUserId()
+        public void WorkflowCountByCredentialOrSessionUser()
         {
             var user = site.NewUser("wfcount");
             var other = site.NewUser("wfcount");
@@ -118,7 +124,9 @@ namespace VALRELIO.Web.Tests
             site.Sql($"INSERT INTO T_ID_TEMP_CREDENTIAL VALUES('wf{user}', {user}, '2099-01-01')");
 
             Assert.Equal("1", Count(client.Get($"Workflow/Workflow_Count.aspx?tasktype=todo&tmpToken=wf{user}&userid={other}.S")));
-            Assert.Equal("1", Count(client.Get($"Workflow/Workflow_Count.aspx?tasktype=processed&userid={other}.S")));
+            Assert.Equal("0", Count(client.Get($"Workflow/Workflow_Count.aspx?tasktype=processed&userid={other}.S")));
+            client.Get($"Development/Development.ashx?Function=Login&userCode=wfcount{other}&language=2052");
+            Assert.Equal("1", Count(client.Get($"Workflow/Workflow_Count.aspx?tasktype=processed&userid={user}.S")));
         }
 
         [Fact]

@@ -87,10 +87,11 @@ namespace VALRELIO.Web.Tests
     {
         private readonly HttpClient http;
 
-        public Client(SiteFixture site, string language = "zh-CN")
+        public Client(SiteFixture site, string language = "zh-CN", string referrer = null)
         {
             http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(site.BaseUrl), Timeout = TimeSpan.FromSeconds(120) };
             http.DefaultRequestHeaders.Add("Accept-Language", language);
+            http.DefaultRequestHeaders.Referrer = new Uri(referrer ?? site.BaseUrl);
         }
 
         public string Get(string path)

@@ -35,7 +35,7 @@ namespace VALRELIO.Development.Web
             devPath = devPath.Substring(0, devPath.LastIndexOf(Path.DirectorySeparatorChar));
             devPath = devPath.Substring(0, devPath.LastIndexOf(Path.DirectorySeparatorChar));
 
-            string sConfigPath = Path.Combine(devPath, "Biz", string.Format("biz.{0}.config", devConfig.Trim()));
+            string sConfigPath = Path.Combine(devPath, "Biz", string.Format("biz.{0}.config", Path.GetFileName(devConfig.Trim())));
             string sBizConfigXml = Path.Combine(devPath, "Biz", "biz.config");
 
             bool bXmlDocChanged = false; //XML文档是否改变
@@ -72,7 +72,7 @@ namespace VALRELIO.Development.Web
             {
                 XmlElement devConfigItem = (XmlElement)devConfigs[i];
 
-                if (devConfigItem.GetAttribute("selected") != null && devConfigItem.GetAttribute("value") == devConfig)
+                if (devConfigItem.GetAttribute("selected") == "1" && devConfigItem.GetAttribute("value") == devConfig)
                 {
                     bIsDiffDevConfig = false;
                 }
@@ -209,7 +209,7 @@ namespace VALRELIO.Development.Web
             sDevPath = sDevPath.Substring(0, sDevPath.LastIndexOf(Path.DirectorySeparatorChar));
             sDevPath = sDevPath.Substring(0, sDevPath.LastIndexOf(Path.DirectorySeparatorChar));
 
-            string sConfigPath = Path.Combine(sDevPath, "Biz", string.Format("biz.{0}.config", devConfig.Trim()));
+            string sConfigPath = Path.Combine(sDevPath, "Biz", string.Format("biz.{0}.config", Path.GetFileName(devConfig.Trim())));
             string sBizConfigXml = Path.Combine(sDevPath, "Biz", "biz.config");
 
             if (File.Exists(sConfigPath))
@@ -414,6 +414,9 @@ namespace VALRELIO.Development.Web
 
                         if (userInfoList[i].Attributes["fix"] == null || userInfoList[i].Attributes["fix"].Value != "1")
                         {
+                            if (userIDList.Count >= iUserCount - 1)
+                                throw new Exception(string.Format("在用用户只有 {0} 个，不够分给测试用例的参与人。", iUserCount - 1));
+
                             Random rd = new Random();
                             int row_num = rd.Next(iUserCount);
 
@@ -451,6 +454,8 @@ namespace VALRELIO.Development.Web
         {
             string sql = "SELECT Count(1) AS F_COUNT FROM T_VR_MPC WHERE F_STATE='New'";
             DataSet ds = GSqlDataAccess.SelectDataSet("valrelio_org", sql);
+            if (ds.Tables[0].Rows[0]["F_COUNT"].ToString() == "0")
+                throw new Exception("T_VR_MPC 中没有状态为 New 的业务数据。");
 
             Random rd = new Random();
             int row_num = rd.Next(int.Parse(ds.Tables[0].Rows[0]["F_COUNT"].ToString()) + 1);
@@ -568,6 +573,12 @@ namespace VALRELIO.Development.Web
 
         private void ExecSQL(HttpContext context)
         {
+            if (SessionContext.Current == null)
+            {
+                context.Response.StatusCode = 403;
+                return;
+            }
+
             string sql = context.Request["sql"];
             GSqlDataAccess.ExecuteNonQuery(context.Request["conName"], sql);
 

@@ -8,7 +8,7 @@ namespace VALRELIO.Runtime.Core
     {
         public static bool IsStarted { get; private set; }
 
-        // 由 Global.asax 的 Application_Start 调用：读入站点上两级 Biz 目录中的 biz.config
+        // 由 Global.asax 的 Application_Start 调用：读入站点根目录上一级 Biz 目录（Development 目录上两级）中的 biz.config
         public static void Start()
         {
             string sSiteRoot = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);

@@ -435,7 +435,7 @@ namespace VALRELIO.Development.Web.Development
                                 else
                                 {
                                     string sCurrentValue = EqualValue(xrlAssertList[nAssertCounter].Attributes["value"].Value,htKeyValueList,parameters);
-                                    Hashtable htValues = (Hashtable)htCurrentValues[sAssertTableField];
+                                    Hashtable htValues = (Hashtable)htCurrentValues[sAssertTableField] ?? new Hashtable();
                                     bool bIsNew = htValues.ContainsKey("+" + sCurrentValue);
                                     Hashtable htAssertValues = bIsNew?(Hashtable)htValues["+" + sCurrentValue]:(Hashtable)htValues[sCurrentValue];
                                     if (htAssertValues == null)
@@ -596,7 +596,7 @@ namespace VALRELIO.Development.Web.Development
                                         else
                                         {
                                             bCheckValue = false;
-                                            sRet = string.Format("未知的数据校验项：{0}", xnCurrentAssert.OuterXml);
+                                            sRet += string.Format("\r\n未知的数据校验项：{0}", xnCurrentAssert.OuterXml);
                                         }
                                         if (bCheckValue || sIgnorCheck.IndexOf("|" + sFieldName + "|")>-1)
                                         {
@@ -648,7 +648,7 @@ namespace VALRELIO.Development.Web.Development
                                                     string sSQLValue = lstData[1];
                                                     if (sValue != sSQLValue)
                                                     {
-                                                        sRet = string.Format("记录 {4}({0}) 的字段 {1} 的内容应该为 \"{2}\"，但结果却是 \"{3}\"。", sCurrentValue, deDefaultValue.Key.ToString(), sValue, sSQLValue, xrlAssertList[nAssertCounter].Attributes["value"].Value);
+                                                        sRet += string.Format("\r\n记录 {4}({0}) 的字段 {1} 的内容应该为 \"{2}\"，但结果却是 \"{3}\"。", sCurrentValue, deDefaultValue.Key.ToString(), sValue, sSQLValue, xrlAssertList[nAssertCounter].Attributes["value"].Value);
                                                         break;
                                                     }
                                                 }

@@ -76,7 +76,7 @@ namespace VALRELIO.Workflow.Web.Service
                 }
                 catch (Exception ex)
                 {
-                    throw new XmlError(ex.Message + "\nSQL: " + sSQL + "\n" + ex.StackTrace);
+                    throw new XmlError(ex.Message + "\nSQL: " + sCountSQL + "\n" + ex.StackTrace);
                 }
             }
 

@@ -22,7 +22,7 @@ namespace VALRELIO.Workflow.Web.Workflow
         protected void Page_Load(object sender, EventArgs e)
         {
             //异地发送消息的WebService。
-            if (Request["SendMessage"] == "1")
+            if (Request["SendMessage"] == "1" && Request.UrlReferrer != null && Request.UrlReferrer.Authority == Request.Url.Authority)
             {
                 string sPath = AppDomain.CurrentDomain.BaseDirectory;
                 sPath = sPath.Substring(0, sPath.LastIndexOf(Path.DirectorySeparatorChar));

@@ -39,7 +39,7 @@ namespace VALRELIO.Workflow.TaskMessage.Controllers
 
         public string GetTaskListCountForGXT_SQL(string taskType, string userId, string appName)
         {
-            return string.Format("<?xml version=\"1.0\" encoding=\"utf-8\"?><result><CountInfo Count=\"{0}\" CollAppModuleSign=\"{1}\" /></result>", CountTasks(taskType, userId), appName);
+            return string.Format("<?xml version=\"1.0\" encoding=\"utf-8\"?><result><CountInfo Count=\"{0}\" CollAppModuleSign=\"{1}\" /></result>", CountTasks(taskType, userId), System.Security.SecurityElement.Escape(appName));
         }
 
         public TaskPortalQuery[] GetTaskListForPortal_SQL(string taskType, string userId, int top)

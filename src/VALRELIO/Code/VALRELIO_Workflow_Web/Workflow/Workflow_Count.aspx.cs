@@ -14,7 +14,7 @@ namespace VALRELIO.Workflow.Web.Workflow
             string tempToken = Request["tmpToken"] != null ? Request["tmpToken"].ToString() : "";
 
             //Session的用户ＩＤ
-            string sessionuid = Request["userid"] != null ? Request["userid"].ToString() : "";
+            string sessionuid = VALRELIO.Services.Identification.SessionContext.Current != null ? string.Format("{0}.S", VALRELIO.Services.Identification.SessionContext.Current.UserID) : "";
 
             //要查询的应用程序
             string appname = Request["collappname"] != null ? Request["collappname"].ToString() : "";

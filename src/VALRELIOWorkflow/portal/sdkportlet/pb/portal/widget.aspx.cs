@@ -50,6 +50,8 @@ namespace VALRELIO.Workflow.Web.Workflow
             string t_type = (Request["t_type"] != null ? Request["t_type"].ToString() : "todo");
 
             string shownums = Request["t_shownums"] != null ? Request["t_shownums"].ToString() : "";
+            if (shownums != "")
+                t_shownums = int.Parse(shownums);
             
             bool acceptreadbutton = !(t_type=="proceandhaveread" || t_type=="todoandread");
 
@@ -147,6 +149,12 @@ namespace VALRELIO.Workflow.Web.Workflow
             Response.End();
         }
 
+        // 放入 onclick 属性内脚本字符串中的文字
+        private static string EncodeScriptText(string value)
+        {
+            return HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(value));
+        }
+
         private JsonTaskPortal createJsonTaskPortal(TaskPortalQuery query, bool showHotKey)
         {
            JsonTaskPortal jTP = new JsonTaskPortal();
@@ -191,10 +199,10 @@ namespace VALRELIO.Workflow.Web.Workflow
                             string hkText = !string.IsNullOrEmpty(hk.Txt) ? hk.Txt : (!string.IsNullOrEmpty(hk.Rt) ? hk.Rt : texttitle);
                             string hkIsTask = query.Type.Name == "Task" ? "true" : "false";
                             string hkDlg = hk.Dlg ? "true" : "false";
-                            string _tmpOnClick = " onclick='doPortalHotKey(\"" + hk.Id + "\", " + query.ID.ToString() + ",\"" + hkText + "\",\"" + (!string.IsNullOrEmpty(hk.Rt) ? hk.Rt : "") + "\",\"" + (!string.IsNullOrEmpty(hk.Rk) ? hk.Rk : "") + "\",\"" + hkIsTask + "\",\"" + hkDlg + "\",null)'";
+                            string _tmpOnClick = " onclick='doPortalHotKey(\"" + EncodeScriptText(hk.Id) + "\", " + query.ID.ToString() + ",\"" + EncodeScriptText(hkText) + "\",\"" + EncodeScriptText(!string.IsNullOrEmpty(hk.Rt) ? hk.Rt : "") + "\",\"" + EncodeScriptText(!string.IsNullOrEmpty(hk.Rk) ? hk.Rk : "") + "\",\"" + hkIsTask + "\",\"" + hkDlg + "\",null)'";
 
                             hkResult += (string.IsNullOrEmpty(hkResult) ? "" : "&nbsp;") + "<a style='color:#0C68B5;'  href='javascript:void(0)' " + _tmpOnClick +
-                                " title='" + hkText + "' >" + hkText + "</a>";
+                                " title='" + HttpUtility.HtmlAttributeEncode(hkText) + "' >" + HttpUtility.HtmlEncode(hkText) + "</a>";
                         }
                     }
                 }

@@ -30,15 +30,16 @@ namespace VALRELIO.Workflow.Web.Workflow.GxtPortal
                 string sResponse = __Controller.GetTaskListCountForGXT_SQL(ttype, userID, portletid);
                 Response.Write(sResponse);
             }
-            else if (Request["test"] != null)
+            else if (Request["test"] != null && VALRELIO.Services.Identification.SessionContext.Current != null)
             {
+                userID = string.Format("{0}.S", VALRELIO.Services.Identification.SessionContext.Current.UserID);
                 TaskMessageUIController __Controller = new TaskMessageUIController();
                 string sResponse = __Controller.GetTaskListCountForGXT_SQL(ttype, userID, portletid);
                 Response.Write(sResponse);
             }
             else
             {
-                Response.Write(string.Format("<?xml version=\"1.0\" encoding=\"utf-8\"?><result><CountInfo Count=\"-1\" CollAppModuleSign=\"{0}\"  errorMessage=\"不存在该 credential 或者已经过期\" /></result>", portletid));
+                Response.Write(string.Format("<?xml version=\"1.0\" encoding=\"utf-8\"?><result><CountInfo Count=\"-1\" CollAppModuleSign=\"{0}\"  errorMessage=\"不存在该 credential 或者已经过期\" /></result>", System.Security.SecurityElement.Escape(portletid)));
             }
             Response.End();
         }
