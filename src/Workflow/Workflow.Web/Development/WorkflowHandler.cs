@@ -45,8 +45,8 @@ namespace VALRELIO.Workflow.Web.Development
                 MethodInfo mt = JsonConvert.DeserializeObject<MethodInfo>(methodinfomation);
 
                 string paramasinfomation = context.Request["Paramas"];
-                List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
-                mt.ParamasList = ff;
+                List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+                mt.ParamasList = paramasList;
                 switch (function)
                 {
                     //任务控制
@@ -76,7 +76,7 @@ namespace VALRELIO.Workflow.Web.Development
                         break;
                     //转办-验证
                     case "VALRELIO.Workflow.Tasks.Controllers.RuntimeUIController_TransQuery":
-                        result = result = Tasks_TransQuery(context);
+                        result = Tasks_TransQuery(context);
                         break;
                     //转办
                     case "VALRELIO.Workflow.Tasks.Controllers.RuntimeUIController_Trans":
@@ -178,11 +178,9 @@ namespace VALRELIO.Workflow.Web.Development
             RuntimeUIController wkf = new RuntimeUIController();
             TaskControl taskcontrol = null;
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
 
-            string ftask = context.Request["TaskControl"];
-
-            ftask = ff[0].Value;
+            string ftask = paramasList[0].Value;
             taskcontrol = JsonConvert.DeserializeObject<TaskControl>(ftask);
 
             VALRELIO.Workflow.Tasks.Task task = wkf.Start(taskcontrol);
@@ -204,20 +202,20 @@ namespace VALRELIO.Workflow.Web.Development
             string orggroup = "";
             string operation = "";
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
-            user = ff[0].Value;
-            orggroup = ff[1].Value;
-            operation = ff[2].Value;
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            user = paramasList[0].Value;
+            orggroup = paramasList[1].Value;
+            operation = paramasList[2].Value;
 
             RuntimeUIController wkf = new RuntimeUIController();
-            TaskControl mtv = wkf.AdvanceQuery(user, orggroup, operation);
-            if (mtv == null)
+            TaskControl taskcontrol = wkf.AdvanceQuery(user, orggroup, operation);
+            if (taskcontrol == null)
             {
                 return "执行成功";
             }
             else
             {
-                return mtv.ToString();
+                return taskcontrol.ToString();
             }
 
 
@@ -230,15 +228,14 @@ namespace VALRELIO.Workflow.Web.Development
             string operation = "";
             TaskControl taskcontrol = null;
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
 
-            string ftask = context.Request["TaskControl"];
-            ftask = ff[3].Value;
+            string ftask = paramasList[3].Value;
             taskcontrol = JsonConvert.DeserializeObject<TaskControl>(ftask);
 
-            user = ff[0].Value;
-            orggroup = ff[1].Value;
-            operation = ff[2].Value;
+            user = paramasList[0].Value;
+            orggroup = paramasList[1].Value;
+            operation = paramasList[2].Value;
 
             RuntimeUIController wkf = new RuntimeUIController();
             VALRELIO.Workflow.Tasks.Task FTask = wkf.Advance(user, orggroup, operation, taskcontrol);
@@ -259,10 +256,10 @@ namespace VALRELIO.Workflow.Web.Development
             string orggroup = "";
             string operation = "";
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
-            user = ff[0].Value;
-            orggroup = ff[1].Value;
-            operation = ff[2].Value;
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            user = paramasList[0].Value;
+            orggroup = paramasList[1].Value;
+            operation = paramasList[2].Value;
 
             RuntimeUIController wkf = new RuntimeUIController();
             TaskControl taskcontrol = wkf.BackQuery(user, orggroup, operation);
@@ -284,15 +281,14 @@ namespace VALRELIO.Workflow.Web.Development
             string operation = "";
             TaskControl taskcontrol = null;
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
 
-            string ftask = context.Request["TaskControl"];
-            ftask = ff[3].Value;
+            string ftask = paramasList[3].Value;
             taskcontrol = JsonConvert.DeserializeObject<TaskControl>(ftask);
 
-            user = ff[0].Value;
-            orggroup = ff[1].Value;
-            operation = ff[2].Value;
+            user = paramasList[0].Value;
+            orggroup = paramasList[1].Value;
+            operation = paramasList[2].Value;
 
             RuntimeUIController wkf = new RuntimeUIController();
             VALRELIO.Workflow.Tasks.Task FTask = wkf.Back(user, orggroup, operation, taskcontrol);
@@ -312,8 +308,8 @@ namespace VALRELIO.Workflow.Web.Development
         {
             string user = "";
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
-            user = ff[0].Value;
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            user = paramasList[0].Value;
             RuntimeUIController wkf = new RuntimeUIController();
             VALRELIO.Workflow.Tasks.Task task = wkf.Open(user);
             if (task == null)
@@ -331,8 +327,8 @@ namespace VALRELIO.Workflow.Web.Development
         {
             string user = "";
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
-            user = ff[0].Value;
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            user = paramasList[0].Value;
             RuntimeUIController wkf = new RuntimeUIController();
             TaskControl taskcontrol = wkf.TransQuery(user);
             if (taskcontrol == null)
@@ -354,15 +350,14 @@ namespace VALRELIO.Workflow.Web.Development
             TaskControl taskcontrol = null;
 
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
 
-            string ftask = context.Request["TaskControl"];
-            ftask = ff[3].Value;
+            string ftask = paramasList[3].Value;
             taskcontrol = JsonConvert.DeserializeObject<TaskControl>(ftask);
 
-            user = ff[0].Value;
-            orggroup = ff[1].Value;
-            operation = ff[2].Value;
+            user = paramasList[0].Value;
+            orggroup = paramasList[1].Value;
+            operation = paramasList[2].Value;
 
             RuntimeUIController wkf = new RuntimeUIController();
             VALRELIO.Workflow.Tasks.Task FTask = wkf.Trans(user, orggroup, operation, taskcontrol);
@@ -383,8 +378,8 @@ namespace VALRELIO.Workflow.Web.Development
         {
             string user = "";
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
-            user = ff[0].Value;
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            user = paramasList[0].Value;
             RuntimeUIController wkf = new RuntimeUIController();
             VALRELIO.Workflow.Tasks.Task task = wkf.Recover(user);
             if (task == null)
@@ -402,8 +397,8 @@ namespace VALRELIO.Workflow.Web.Development
         {
             string user = "";
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
-            user = ff[0].Value;
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            user = paramasList[0].Value;
             RuntimeUIController wkf = new RuntimeUIController();
             VALRELIO.Workflow.Tasks.Task task = wkf.Finish(user);
             if (task == null)
@@ -425,15 +420,14 @@ namespace VALRELIO.Workflow.Web.Development
             TaskControl taskcontrol = null;
 
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
 
-            string ftask = context.Request["TaskControl"];
-            ftask = ff[3].Value;
+            string ftask = paramasList[3].Value;
             taskcontrol = JsonConvert.DeserializeObject<TaskControl>(ftask);
 
-            user = ff[0].Value;
-            orggroup = ff[1].Value;
-            operation = ff[2].Value;
+            user = paramasList[0].Value;
+            orggroup = paramasList[1].Value;
+            operation = paramasList[2].Value;
 
             RuntimeUIController wkf = new RuntimeUIController();
             VALRELIO.Workflow.Tasks.Task FTask = wkf.Abort(user, orggroup, operation, taskcontrol);
@@ -454,10 +448,10 @@ namespace VALRELIO.Workflow.Web.Development
             string orggroup = "";
             string operation = "";
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
-            user = ff[0].Value;
-            orggroup = ff[1].Value;
-            operation = ff[2].Value;
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            user = paramasList[0].Value;
+            orggroup = paramasList[1].Value;
+            operation = paramasList[2].Value;
 
             RuntimeUIController wkf = new RuntimeUIController();
             TaskControl task = wkf.AbortQuery(user, orggroup, operation);
@@ -486,9 +480,9 @@ namespace VALRELIO.Workflow.Web.Development
         {
             int processid = 0;
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
 
-            int.TryParse(ff[0].Value, out processid);
+            int.TryParse(paramasList[0].Value, out processid);
             TaskMessageUIController tm = new TaskMessageUIController();
 
             CanOperation result = tm.GetTaskCanProcess(processid);
@@ -508,18 +502,18 @@ namespace VALRELIO.Workflow.Web.Development
         {
             int processid = 0;
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
-            int.TryParse(ff[0].Value, out processid);
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            int.TryParse(paramasList[0].Value, out processid);
             TaskMessageUIController tm = new TaskMessageUIController();
 
-            object urlstr = tm.GetTaskContent(processid);
-            if (urlstr == null)
+            object result = tm.GetTaskContent(processid);
+            if (result == null)
             {
                 return "执行成功";
             }
             else
             {
-                return JsonConvert.SerializeObject(urlstr);
+                return JsonConvert.SerializeObject(result);
             }
 
         }
@@ -528,9 +522,9 @@ namespace VALRELIO.Workflow.Web.Development
         {
             int processid = 0;
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
 
-            int.TryParse(ff[0].Value, out processid);
+            int.TryParse(paramasList[0].Value, out processid);
             TaskMessageUIController tm = new TaskMessageUIController();
 
             TaskURL urlstr = tm.GetTaskURL(processid);
@@ -549,18 +543,18 @@ namespace VALRELIO.Workflow.Web.Development
         {
             int processid = 0;
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
-            int.TryParse(ff[0].Value, out processid);
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            int.TryParse(paramasList[0].Value, out processid);
             TaskMessageUIController tm = new TaskMessageUIController();
 
-            AnnotateTemplate urlstr = tm.GetAnnotateTemplate(processid);
-            if (urlstr == null)
+            AnnotateTemplate result = tm.GetAnnotateTemplate(processid);
+            if (result == null)
             {
                 return "执行成功";
             }
             else
             {
-                return JsonConvert.SerializeObject(urlstr);
+                return JsonConvert.SerializeObject(result);
             }
 
         }
@@ -569,18 +563,18 @@ namespace VALRELIO.Workflow.Web.Development
         {
             int processid = 0;
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
-            int.TryParse(ff[0].Value, out processid);
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            int.TryParse(paramasList[0].Value, out processid);
             TaskMessageUIController tm = new TaskMessageUIController();
 
-            Annotate urlstr = tm.GetAnnotate(processid);
-            if (urlstr == null)
+            Annotate result = tm.GetAnnotate(processid);
+            if (result == null)
             {
                 return "执行成功";
             }
             else
             {
-                return JsonConvert.SerializeObject(urlstr);
+                return JsonConvert.SerializeObject(result);
             }
 
         }
@@ -591,10 +585,10 @@ namespace VALRELIO.Workflow.Web.Development
             string title = "";
             string content = "";
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
-            int.TryParse(ff[0].Value, out processid);
-            title = ff[1].Value;
-            content = ff[2].Value;
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            int.TryParse(paramasList[0].Value, out processid);
+            title = paramasList[1].Value;
+            content = paramasList[2].Value;
             TaskMessageUIController tm = new TaskMessageUIController();
             tm.SetAnnotate(processid, title, content);
 
@@ -606,8 +600,8 @@ namespace VALRELIO.Workflow.Web.Development
         {
             long operationid = 0;
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
-            long.TryParse(ff[0].Value, out operationid);
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            long.TryParse(paramasList[0].Value, out operationid);
             TaskMessageUIController tm = new TaskMessageUIController();
             int count = tm.GetOperCode(operationid);
             return "查询个数为：" + count;
@@ -619,8 +613,8 @@ namespace VALRELIO.Workflow.Web.Development
         {
             QueryPlan qp = null;
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
-            string plan = ff[0].Value;
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            string plan = paramasList[0].Value;
             qp = JsonConvert.DeserializeObject<QueryPlan>(plan);
             TaskMessageUIController tm = new TaskMessageUIController();
             IWebUIPager ret = tm.GetTaskList(qp);
@@ -639,8 +633,8 @@ namespace VALRELIO.Workflow.Web.Development
         {
             QueryPlan qp = null;
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
-            string plan = ff[0].Value;
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            string plan = paramasList[0].Value;
             qp = JsonConvert.DeserializeObject<QueryPlan>(plan);
             TaskMessageUIController tm = new TaskMessageUIController();
             int ret = tm.GetTaskListCount(qp);
@@ -654,9 +648,9 @@ namespace VALRELIO.Workflow.Web.Development
             string objectname = "";
             string configname = "";
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
-            objectname = ff[0].Value;
-            configname = ff[1].Value;
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            objectname = paramasList[0].Value;
+            configname = paramasList[1].Value;
             TaskMessageUIController tm = new TaskMessageUIController();
             result = tm.GetTaskConterConfig(objectname, configname);
             return result;
@@ -671,10 +665,10 @@ namespace VALRELIO.Workflow.Web.Development
             int runtag = 0;
             string businessId = "";
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
-            user = ff[0].Value;
-            int.TryParse(ff[1].Value, out runtag);
-            businessId = ff[2].Value;//IProcess实例
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            user = paramasList[0].Value;
+            int.TryParse(paramasList[1].Value, out runtag);
+            businessId = paramasList[2].Value;//IProcess实例
 
             VALRELIO.Workflow.Processes.Controllers.RuntimeUIController tm = new VALRELIO.Workflow.Processes.Controllers.RuntimeUIController();
             tm.StartQuery(user, runtag, businessId);
@@ -690,15 +684,14 @@ namespace VALRELIO.Workflow.Web.Development
             string businessId = "";
             TaskControl task = null;
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
 
-            string ftask = context.Request["TaskControl"];
-            ftask = ff[3].Value;
+            string ftask = paramasList[3].Value;
             task = JsonConvert.DeserializeObject<TaskControl>(ftask);
 
-            user = ff[0].Value;
-            int.TryParse(ff[1].Value, out runtag);
-            businessId = ff[2].Value;//IProcess实例
+            user = paramasList[0].Value;
+            int.TryParse(paramasList[1].Value, out runtag);
+            businessId = paramasList[2].Value;//IProcess实例
 
             VALRELIO.Workflow.Processes.Controllers.RuntimeUIController tm = new VALRELIO.Workflow.Processes.Controllers.RuntimeUIController();
             result = tm.Start(user, runtag, businessId, task);
@@ -712,13 +705,12 @@ namespace VALRELIO.Workflow.Web.Development
             string user = "";
             TaskControl task = null;
             string paramasinfomation = context.Request["Paramas"];
-            List<ParamasInfo> ff = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
+            List<ParamasInfo> paramasList = JsonConvert.DeserializeObject<List<ParamasInfo>>(paramasinfomation);
 
-            string ftask = context.Request["TaskControl"];
-            ftask = ff[1].Value;
+            string ftask = paramasList[1].Value;
             task = JsonConvert.DeserializeObject<TaskControl>(ftask);
 
-            user = ff[0].Value;
+            user = paramasList[0].Value;
 
             VALRELIO.Workflow.Processes.Controllers.RuntimeUIController tm = new VALRELIO.Workflow.Processes.Controllers.RuntimeUIController();
             tm.Abort(user, task);
