@@ -534,7 +534,7 @@ namespace VALRELIO.Development.Web.Development
                                             {
                                                 oTempUser = new UserInfo(xnCurrentAssert.Attributes["value"].Value);
                                             }
-                                            bool bNoErorr = false;
+                                            bool bNoError = false;
                                             for (int nSubField = 0; nSubField < sCheckValues.Length; nSubField++)
                                             {
                                                 sFieldName = xnCurrentAssert.Attributes["field"].Value.Replace("*", sCheckValues[nSubField]);
@@ -545,7 +545,7 @@ namespace VALRELIO.Development.Web.Development
                                                 }
                                                 else
                                                 {
-                                                    if (!bNoErorr)
+                                                    if (!bNoError)
                                                     {
                                                         List<string> lstData = (List<string>)htAssertValues[sFieldName];
                                                         string sTempValue = "";
@@ -569,7 +569,7 @@ namespace VALRELIO.Development.Web.Development
                                                         }
                                                         if (nSubField == 0 && (sTempValue == lstData[1] || sTempValue + ".T" == lstData[1]))
                                                         {
-                                                            bNoErorr = true;
+                                                            bNoError = true;
                                                         }
                                                         else
                                                         {

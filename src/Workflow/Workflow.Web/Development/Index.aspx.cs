@@ -50,7 +50,7 @@ namespace VALRELIO.Development.Web
                 }
             }
 
-            ((VALRELIO.Runtime.Common.Context.DataContextDictionary)((VALRELIO.Runtime.Common.Context.DataContextDictionary)VALRELIO.Runtime.Common.Context.DataContextManager.SessionContext)["OrgContext"]).GetValue("DeptName").ToString();
+            ((VALRELIO.Runtime.Common.Context.DataContextDictionary)VALRELIO.Runtime.Common.Context.DataContextManager.SessionContext["OrgContext"]).GetValue("DeptName").ToString();
 
             switch (iLangID)
             {

@@ -9,16 +9,16 @@ namespace VALRELIO.Workflow.Web.Service
 	{
         static string sWorkflowsConnectionKey = "valrelio_workflow";
 
-        public static int ExecuteNonQuery(string sSQL, params DataParameter[] paramterts)
+        public static int ExecuteNonQuery(string sSQL, params DataParameter[] parameters)
         {
-            return ExecuteNonQuery(sWorkflowsConnectionKey, sSQL, paramterts);
+            return ExecuteNonQuery(sWorkflowsConnectionKey, sSQL, parameters);
         }
 
-        public static int ExecuteNonQuery(string sConnectionKey, string sSQL, params DataParameter[] paramterts)
+        public static int ExecuteNonQuery(string sConnectionKey, string sSQL, params DataParameter[] parameters)
         {
             try
             {
-                return GSqlDataAccess.ExecuteNonQuery(sConnectionKey, sSQL, paramterts);
+                return GSqlDataAccess.ExecuteNonQuery(sConnectionKey, sSQL, parameters);
             }
             catch (Exception ex)
             {
@@ -31,11 +31,11 @@ namespace VALRELIO.Workflow.Web.Service
             return SelectDataSet(sWorkflowsConnectionKey, sSQL);
         }
 
-        public static DataSet SelectDataSet(string sSQL, params DataParameter[] paramterts)
+        public static DataSet SelectDataSet(string sSQL, params DataParameter[] parameters)
         {
             try
             {
-                return GSqlDataAccess.SelectDataSet(sWorkflowsConnectionKey, sSQL, paramterts);
+                return GSqlDataAccess.SelectDataSet(sWorkflowsConnectionKey, sSQL, parameters);
             }
             catch (Exception ex)
             {
@@ -61,8 +61,8 @@ namespace VALRELIO.Workflow.Web.Service
             {
                 iTotalRecordCount = 0;
 
-                string routine = @"(order\s+by\s+)([A-Za-z0-9_.]+)(\s+(desc|asc))?((\s*,\s*[A-Za-z0-9_.]+)(\s+(desc|asc))?)*";
-                System.Text.RegularExpressions.Regex reg = new System.Text.RegularExpressions.Regex(routine, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                string pattern = @"(order\s+by\s+)([A-Za-z0-9_.]+)(\s+(desc|asc))?((\s*,\s*[A-Za-z0-9_.]+)(\s+(desc|asc))?)*";
+                System.Text.RegularExpressions.Regex reg = new System.Text.RegularExpressions.Regex(pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 string sCountSQL = "SELECT Count(1) AS F_Count FROM ( " + reg.Replace(sSQL, " ") + " ) A";
 
                 try
@@ -81,8 +81,7 @@ namespace VALRELIO.Workflow.Web.Service
             }
 
             sSQL = string.Format("SELECT TOP {0} OFFSET {1} {2}", iRecordCountPrePage, iRecordCountPrePage * (iCurrentPage - 1) + 1, sSQL.Substring(6));
-            DataSet ds = GSqlDataAccess.SelectDataSet(sWorkflowsConnectionKey, sSQL);
-            return ds;
+            return GSqlDataAccess.SelectDataSet(sWorkflowsConnectionKey, sSQL);
         }
 	}
 }

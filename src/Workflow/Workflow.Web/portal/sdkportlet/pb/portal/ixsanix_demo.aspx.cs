@@ -28,7 +28,7 @@ namespace VALRELIO.Workflow.Web.Workflow
             Receivers.AddReceiver(888, 2052);
             Receivers.AddReceiver(888, 4007);
             
-            AppMessageProxy aa = new AppMessageProxy();
+            AppMessageProxy proxy = new AppMessageProxy();
         }
         protected void Button1_Click(object sender, EventArgs e)
         {

@@ -68,11 +68,11 @@ namespace VALRELIO.Workflow.Web.Workflow
 
             getInstance(t_type);
 
-            TaskMessageUIController contorl = new TaskMessageUIController();
+            TaskMessageUIController control = new TaskMessageUIController();
 
             #region jsonTask
             List<JsonTaskPortal> listJsonTask = new List<JsonTaskPortal>();
-            TaskPortalQuery[] list1 = contorl.GetTaskListForPortal_SQL(t_type, null, t_shownums);
+            TaskPortalQuery[] list1 = control.GetTaskListForPortal_SQL(t_type, null, t_shownums);
             bool hasData = false;
             if (list1 != null && list1.Length > 0)
             {

@@ -20,21 +20,21 @@ namespace VALRELIO.Workflow.Web.Workflow.GxtPortal
             string portletid = (Request["collappname"] != null) ? Request["collappname"].ToString() : "";
 
 
-            VALRELIO.Services.Identification.User.IUserToken __Token
+            VALRELIO.Services.Identification.User.IUserToken token
                 = VALRELIO.Services.Identification.Client.Authentication.Instance.GetTokenByTempCredential(tmpToken);
 
-            if (__Token != null) 
+            if (token != null) 
             {
-                userID = string.Format("{0}.S", __Token.UserID);
-                TaskMessageUIController __Controller = new TaskMessageUIController();
-                string sResponse = __Controller.GetTaskListCountForGXT_SQL(ttype, userID, portletid);
+                userID = string.Format("{0}.S", token.UserID);
+                TaskMessageUIController controller = new TaskMessageUIController();
+                string sResponse = controller.GetTaskListCountForGXT_SQL(ttype, userID, portletid);
                 Response.Write(sResponse);
             }
             else if (Request["test"] != null && VALRELIO.Services.Identification.SessionContext.Current != null)
             {
                 userID = string.Format("{0}.S", VALRELIO.Services.Identification.SessionContext.Current.UserID);
-                TaskMessageUIController __Controller = new TaskMessageUIController();
-                string sResponse = __Controller.GetTaskListCountForGXT_SQL(ttype, userID, portletid);
+                TaskMessageUIController controller = new TaskMessageUIController();
+                string sResponse = controller.GetTaskListCountForGXT_SQL(ttype, userID, portletid);
                 Response.Write(sResponse);
             }
             else
