@@ -1,4 +1,4 @@
-// 第一版代码 using 了、但其中没有任何被用到的类型的命名空间
+// 页面代码 using 了、但其中没有任何被用到的类型的命名空间
 namespace VALRELIO.Lang { }
 namespace VALRELIO.Lang.Dictionary { }
 namespace VALRELIO.Runtime.Core.Datas { }
